@@ -216,7 +216,7 @@ public class AD_AdMob : MonoBehaviour
 		admobIndicator.SetActive(false);
 		Time.timeScale =  1;
 		RequestInterstitial ();
-		VelriNex.Global.isBackInterstitial = true;
+		VelriNex.App.isBackInterstitial = true;
 
 		print ("HandleInterstitialClosed event received");
 	}
@@ -236,7 +236,7 @@ public class AD_AdMob : MonoBehaviour
 		admobIndicator.SetActive(false);
 		timeoutTimer = -1;
 		Time.timeScale =  1;
-		VelriNex.Global.isBackInterstitial = true;
+		VelriNex.App.isBackInterstitial = true;
 		print ("HandleInterstitialFailedToLoad event received with message: "
 		       + e.Message);
 		// Retries after 10 seconds; a banner failure also lands here and triggers an interstitial

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using VelriNex;
 
 /// <summary>
 /// Singleton that picks banner and interstitial networks by server-set weights for the current
@@ -217,13 +218,13 @@ public class AdManager : MonoBehaviour
 		{
 			// On resume an interstitial is shown unless isBackInterstitial was set. That flag
 			// skips one interstitial and is then reset.
-			if(VelriNex.Global.isBackInterstitial == false)
+			if(VelriNex.App.isBackInterstitial == false)
 			{
 				AdManager.ins.ShowInterstitial();
 			}
 			else
 			{
-				VelriNex.Global.isBackInterstitial = false;
+				VelriNex.App.isBackInterstitial = false;
 			}
 		}
 	}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 音量設定.
+/// </summary>
+[System.Serializable]
+public class SoundVolume
+{
+}
