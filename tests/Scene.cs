@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
@@ -15,8 +16,12 @@ public class Scene : IDisposable
 	public Scene(bool serverUp = true)
 	{
 		Host.Reset();
-		foreach (var t in typeof(ServerManager).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters))
-			t.TypeInitializer.Invoke(null, null);
+		foreach (var t in typeof(ServerManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		{
+			foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+				f.SetValue(null, null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
 		int port = GameServer.Server.FreePort();
 		if (serverUp) server.Start(port);

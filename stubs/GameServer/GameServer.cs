@@ -34,7 +34,7 @@ namespace GameServer
 
 		public void Stop()
 		{
-			listener.Close();
+			if (listener != null) listener.Close();
 		}
 
 		/// <summary>A TCP port free on this machine now.</summary>
@@ -53,8 +53,12 @@ namespace GameServer
 			{
 				HttpListenerContext c;
 				try { c = listener.GetContext(); } catch (Exception) { return; }
-				try { Handle(c); } catch (Exception e) { Console.WriteLine(e); c.Response.StatusCode = 500; }
-				c.Response.Close();
+				try
+				{
+					try { Handle(c); } catch (Exception e) { Console.WriteLine(e); c.Response.StatusCode = 500; }
+					c.Response.Close();
+				}
+				catch (Exception) { }
 			}
 		}
 

@@ -47,7 +47,10 @@ namespace UnityEngine
 			prefabs[path] = prefab;
 		}
 
-		public static T Find<T>() where T : class { return Live().OfType<T>().FirstOrDefault(); }
+		public static T Find<T>() where T : class
+		{
+			return objects.Where(o => !o.destroyed && o.activeInHierarchy).SelectMany(o => o.components).Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
+		}
 
 		public static void Pause(bool paused)
 		{
@@ -92,7 +95,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears the engine's state.</summary>
 		public static void Reset()
 		{
-			foreach (var o in objects) o.destroyed = true;
+			foreach (var o in objects) { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }
 			objects.Clear(); toDestroy.Clear(); invokes.Clear(); routines.Clear(); prefabs.Clear();
 			openedURLs.Clear(); startedIntents.Clear();
 			time = realTime = 0; timeScale = 1; tapped = mouseDown = false;

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using VelriNex;
+using Xunit;
+
+/// <summary>Jobs 16 and 21: the run (flap, gravity, tilt, ceiling, score, floor, obstacles) and Util's popups and sprites.</summary>
+public class RunTests
+{
+	static readonly string png = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Image", "rating_0.png");
+
+	static Transform Result() { return App.nowPopupObj.transform.FindChild("AnimRoot").FindChild("Canvas"); }
+	static string Text(string name) { return Result().FindChild(name).GetComponent<Text>().text; }
+
+	[Fact]
+	public void TapsFlapGravityTiltsCeilingScoreAndFloorEndsWithResultAndSavedRanking()
+	{
+		string data;
+		using (var s = new Scene())
+		{
+			s.Start();
+			var chara = s.game.chara.transform;
+			var body = chara.GetComponent<Rigidbody2D>();
+			float y = chara.position.y;
+			Scene.Frames(3);
+			Assert.Equal(y, chara.position.y);
+			Assert.False(App.isGameMainStart);
+			Assert.Equal(0, chara.GetComponent<Animator>().speed);
+
+			Host.Tap();
+			Host.Frame();
+			Assert.True(App.isGameMainStart);
+			Assert.Equal(App.charaData[2], App.charaUpSPeed);
+			Assert.Equal(App.charaUpSPeed, body.velocity.y);
+			Scene.Frames(5);
+			Assert.Equal(App.charaUpSPeed + Physics2D.gravity.y * App.charaData[0] * 5 * Host.deltaTime, body.velocity.y, 2);
+			Assert.True(chara.position.y > y);
+			Assert.Equal(1, chara.GetComponent<Animator>().speed);
+			Assert.Equal(0, chara.eulerAngles.z);
+			Scene.Frames(20);
+			Assert.InRange(chara.eulerAngles.z, 270, 357);
+
+			var line = new GameObject("ScoreGetLine").AddComponent<BoxCollider2D>();
+			line.isTrigger = true;
+			line.size = new Vector2(100, 100);
+			for (int i = 0; i < 60; i++)
+			{
+				Host.Tap();
+				line.transform.position = i < 20 && i % 2 == 0 ? chara.position : new Vector3();
+				Host.Frame();
+				if (i > 0) Assert.Equal(0, chara.eulerAngles.z);
+			}
+			Assert.Equal(10, App.score);
+			Assert.InRange(chara.position.y, App.topPosY - 1, App.topPosY + App.charaUpSPeed * Host.deltaTime);
+
+			Assert.True(Scene.Run(() => App.isGameMainFinish));
+			Assert.Equal(267, chara.eulerAngles.z);
+			Assert.Contains(SoundManager.instance.GetComponentsInChildren<AudioSource>(), a => a.isPlaying && a.clip.name == "se/dead");
+			Assert.Equal("10", Text("score_text"));
+			Assert.Equal("10", Text("best_text"));
+			Assert.Equal("rating_2", Result().FindChild("Rating").GetComponent<Image>().sprite.name);
+			Assert.Equal(10, PlayerPrefs.GetInt("ranking0"));
+			data = s.data;
+		}
+		using (var s = new Scene())
+		{
+			Directory.CreateDirectory(s.data);
+			File.Copy(Path.Combine(data, "PlayerPrefs.txt"), Path.Combine(s.data, "PlayerPrefs.txt"));
+			s.Start();
+			Host.Tap();
+			Assert.True(Scene.Run(() => App.isGameMainFinish));
+			Assert.Equal("0", Text("score_text"));
+			Assert.Equal("10", Text("best_text"));
+			Assert.Equal("rating_0", Result().FindChild("Rating").GetComponent<Image>().sprite.name);
+		}
+	}
+
+	static BoxCollider2D[] Obstacle(Vector3 at)
+	{
+		var root = new GameObject("Obstacle").transform;
+		return new[] { "TopObstacle", "BottomObstacle" }.Select((name, i) =>
+		{
+			var half = new GameObject(name).transform;
+			half.SetParent(root);
+			var obs = new GameObject("obs");
+			obs.transform.SetParent(half);
+			obs.transform.position = at + new Vector3(0, 1000 * (1 - i), 0);
+			var box = obs.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(100, 100);
+			return box;
+		}).ToArray();
+	}
+
+	[Fact]
+	public void ObstacleHitStopsFlapsAndDisablesThePairButNotTheFlagInDebug()
+	{
+		using (var s = new Scene())
+		{
+			s.Start();
+			var chara = s.game.chara.transform;
+			Host.Tap();
+			Host.Frame();
+			var conf = Base64.ReadAllText(App.confPath);
+			Base64.WriteAllText(App.confPath, conf.Replace("is_debug_game_main,0", "is_debug_game_main,1"));
+			Server.SetBind();
+			var first = Obstacle(chara.position);
+			Host.Frame();
+			Assert.False(App.isColEnterObstacle);
+			Assert.All(first, c => Assert.False(c.enabled));
+
+			Base64.WriteAllText(App.confPath, conf);
+			Server.SetBind();
+			var second = Obstacle(chara.position);
+			Host.Frame();
+			Assert.True(App.isColEnterObstacle);
+			Assert.All(second, c => Assert.False(c.enabled));
+			Host.Tap();
+			Host.Frame();
+			Assert.True(chara.GetComponent<Rigidbody2D>().velocity.y < App.charaUpSPeed - 50);
+		}
+	}
+
+	[Fact]
+	public void UtilPopupsWindowsIndicatorAndSpriteCache()
+	{
+		using (var s = new Scene())
+		{
+			var parent = new GameObject("parent");
+			Host.RegisterPrefab("Prefab/P", new GameObject("P"));
+			var a = Util.CreatePopup("Prefab/P", "a", parent.transform);
+			Assert.Same(a, App.nowPopupObj);
+			Assert.Equal("a", a.name);
+			Assert.Same(parent.transform, a.transform.parent);
+			Assert.Null(Util.CreatePopup("Prefab/P", "b"));
+			App.simplePopup = new Dictionary<string, string[]>();
+			Assert.Null(Util.CreateSimplePop("none"));
+			var b = Util.CreatePopup("Prefab/P", "b", null, true);
+			var w = Util.CreateWindow("Prefab/P", "w");
+			Assert.Null(Util.CreateWindow("Prefab/P", "w2"));
+			var w2 = Util.CreateWindow("Prefab/P", "w2", null, true);
+			Host.RegisterPrefab("Prefab/Indicator", new GameObject("I"));
+			var i1 = Util.CreateIndicator();
+			var i2 = Util.CreateIndicator();
+			Host.Frame();
+			Assert.False(a || w || i1);
+			Assert.True(b && w2 && i2);
+			Assert.Same(b, App.nowPopupObj);
+			Assert.Same(w2, App.nowWindowObj);
+			Assert.Same(i2, App.nowIndicator);
+			Assert.Equal("Indicator", i2.name);
+
+			Assert.Null(Util.GetSprite("a.png", Util.center));
+			File.Copy(png, Path.Combine(Application.persistentDataPath, "a.png"));
+			var sprite = Util.GetSprite("a.png", Util.center);
+			Assert.NotNull(sprite);
+			Assert.Same(sprite, Util.GetSprite("a.png", Util.center));
+			var fresh = Util.GetSprite("a.png", Util.center, true);
+			Assert.NotSame(sprite, fresh);
+			Assert.Same(fresh, Util.GetSprite("a.png", Util.center));
+		}
+	}
+}
