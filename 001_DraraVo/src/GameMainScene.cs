@@ -40,8 +40,6 @@ public class GameMainScene : MonoBehaviour
 			for (int i = 0; i < App.MAX_RANKING; i++) App.ranking[i] = PlayerPrefs.GetInt("ranking" + i);
 		}
 
-		App.score = 0;
-		App.isGameMainStart = App.isGameMainFinish = App.isColEnterObstacle = false;
 		// The character is held still until the first tap.
 		body = chara.GetComponent<Rigidbody2D>();
 		body.simulated = false;

@@ -5,25 +5,12 @@ using UnityEngine.UI;
 /// <summary>
 /// ダイアログ表示. The answer goes to the callback once.
 /// </summary>
-public class DialogManager : MonoBehaviour
+public class DialogManager : SMonoBehaviour<DialogManager>
 {
-	public static DialogManager instance;
-
 	public GameObject dialog;
 	public Text title, message, yes, no, close;
 
 	Action<bool> callback;
-
-	void Awake()
-	{
-		if (instance != null)
-		{
-			Destroy(gameObject);
-			return;
-		}
-		instance = this;
-		DontDestroyOnLoad(gameObject);
-	}
 
 	public void SetLabel(string yes, string no, string close)
 	{

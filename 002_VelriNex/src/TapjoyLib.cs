@@ -4,21 +4,8 @@ using VelriNex;
 /// <summary>
 /// Tapjoy. GetTapPoints moves the balance into App.stockTapPoints.
 /// </summary>
-public class TapjoyLib : MonoBehaviour
+public class TapjoyLib : SMonoBehaviour<TapjoyLib>
 {
-	public static TapjoyLib instance;
-
-	void Awake()
-	{
-		if (instance != null)
-		{
-			Destroy(gameObject);
-			return;
-		}
-		instance = this;
-		DontDestroyOnLoad(gameObject);
-	}
-
 	public void GetTapPoints()
 	{
 		int points = Tapjoy.Currency.GetBalance();
