@@ -91,11 +91,7 @@ namespace DraraVo.NativeAd
 {
 	using DraraVo.Common;
 
-	public class NativeAdModel : EventArgs
-	{
-		public string title, iconImgURL, summary_description, detail_description, screenshotsImgURL, rating, action;
-		public int iconHeight, iconWidth, screenShotsHeight, screenShotsWidth;
-	}
+	public class NativeAdModel : EventArgs { }
 
 	public class NativeAd : INativeAdEventCallbackListener
 	{
@@ -113,10 +109,7 @@ namespace DraraVo.NativeAd
 			string summary_description, string detail_description, string screenshotsImgURL, int screenShotsHeight, int screenShotsWidth,
 			string rating, string action)
 		{
-			if (OnNativeAdRequestSucceeded != null) OnNativeAdRequestSucceeded(this, new NativeAdModel {
-				title = title, iconImgURL = iconImgURL, iconHeight = iconHeight, iconWidth = iconWidth,
-				summary_description = summary_description, detail_description = detail_description, screenshotsImgURL = screenshotsImgURL,
-				screenShotsHeight = screenShotsHeight, screenShotsWidth = screenShotsWidth, rating = rating, action = action });
+			if (OnNativeAdRequestSucceeded != null) OnNativeAdRequestSucceeded(this, new NativeAdModel());
 		}
 		public void AdLoadFailed(int errorCode, string errorMessage) { if (OnNativeAdRequestFailed != null) OnNativeAdRequestFailed(this, new ErrorResult(errorCode, errorMessage)); }
 	}
