@@ -1,4 +1,4 @@
-// Stand-in for the AMoAd Unity plug-in: keeps the registered banner and interstitial ids, their panels and which are shown.
+// Stand-in for the AMoAd Unity plug-in: keeps the registered banner and interstitial ids and which are shown.
 using System.Collections.Generic;
 
 public static class AMoAdUnityPlugin
@@ -13,19 +13,17 @@ public static class AMoAdUnityPlugin
 	public enum AndroidClickTransition { None }
 
 	public static readonly HashSet<string> banners = new HashSet<string>(), interstitials = new HashSet<string>(), shown = new HashSet<string>();
-	public static readonly Dictionary<string, string> panels = new Dictionary<string, string>();
 
 	public static void Register(string sid, BannerSize bannerSize, HorizontalAlign hAlign, VerticalAlign vAlign, AdjustMode adjustMode,
 		RotateTransition rotateTransition, ClickTransition clickTransition, string imageName, int x, int y,
 		AndroidRotateTransition androidRotateTransition, AndroidClickTransition androidClickTransition)
 	{
 		banners.Add(sid);
-		panels[sid] = imageName;
 	}
 	public static void Show(string sid) { shown.Add(sid); }
 	public static void Hide(string sid) { shown.Remove(sid); }
 	public static void RegisterInterstitialAd(string sid) { interstitials.Add(sid); }
-	public static void SetInterstitialPanel(string sid, string imageName) { panels[sid] = imageName; }
+	public static void SetInterstitialPanel(string sid, string imageName) { }
 	public static void ShowInterstitialAd(string sid) { shown.Add(sid); }
 	public static void CloseInterstitialAd(string sid) { shown.Remove(sid); }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the DraraVo display-ad SDK: its ads keep their spot keys and state and raise their events
+// Stand-in for the DraraVo display-ad SDK: its ads keep their state and raise their events
 // from the network's answers (the listener interfaces); a started banner is answered as loaded.
 using System;
 
@@ -30,13 +30,11 @@ namespace DraraVo.Banner
 	public class Banner : IEventCallbackListener
 	{
 		public const int GRAVITY_BOTTOM = 80;
-		public string spotKey;
-		public int gravity;
 		public bool running, stopped;
 		public event EventHandler OnBannerAdReceiveSuccess;
 		public event EventHandler<ErrorResult> OnBannerAdReceiveFailed;
 
-		public Banner(string spotKey, int gravity) { this.spotKey = spotKey; this.gravity = gravity; }
+		public Banner(string spotKey, int gravity) { }
 		public void startBannerAd() { running = true; stopped = false; AdLoadSuccess(); }
 		public void pauseBannerAd() { running = false; }
 		public void stopBannerAd() { running = false; stopped = true; }
@@ -53,11 +51,10 @@ namespace DraraVo.Interstitial
 
 	public class Interstitial : IEventCallbackListener
 	{
-		public string spotKey;
 		public event EventHandler OnInterstitialReceiveSuccess, OnInterstitialClosed;
 		public event EventHandler<ErrorResult> OnInterstitialReceiveFailed;
 
-		public Interstitial(string spotKey) { this.spotKey = spotKey; }
+		public Interstitial(string spotKey) { }
 
 		public void AdLoadSuccess() { if (OnInterstitialReceiveSuccess != null) OnInterstitialReceiveSuccess(this, EventArgs.Empty); }
 		public void AdLoadFailed(int errorCode, string errorMessage) { if (OnInterstitialReceiveFailed != null) OnInterstitialReceiveFailed(this, new ErrorResult(errorCode, errorMessage)); }
@@ -71,11 +68,10 @@ namespace DraraVo.PopupAd
 
 	public class PopupAd : IEventCallbackListener
 	{
-		public string spotKey;
 		public event EventHandler OnPopupAdReceiveSuccess, OnPopupAdClosed;
 		public event EventHandler<ErrorResult> OnPopupAdReceiveFailed;
 
-		public PopupAd(string spotKey) { this.spotKey = spotKey; }
+		public PopupAd(string spotKey) { }
 
 		public void AdLoadSuccess() { if (OnPopupAdReceiveSuccess != null) OnPopupAdReceiveSuccess(this, EventArgs.Empty); }
 		public void AdLoadFailed(int errorCode, string errorMessage) { if (OnPopupAdReceiveFailed != null) OnPopupAdReceiveFailed(this, new ErrorResult(errorCode, errorMessage)); }
@@ -95,13 +91,12 @@ namespace DraraVo.NativeAd
 
 	public class NativeAd : INativeAdEventCallbackListener
 	{
-		public string spotKey;
 		public int impressions;
 		public bool destroyed;
 		public event EventHandler<NativeAdModel> OnNativeAdRequestSucceeded;
 		public event EventHandler<ErrorResult> OnNativeAdRequestFailed;
 
-		public NativeAd(string spotKey) { this.spotKey = spotKey; }
+		public NativeAd(string spotKey) { }
 		public void impressionAction() { impressions++; }
 		public void destroyAd() { destroyed = true; }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads (AdMob) Unity plug-in: keeps ids, requests, loaded and shown state;
+// Stand-in for the Google Mobile Ads (AdMob) Unity plug-in: keeps loaded and shown state;
 // answers as the ad network would (no connection: the load fails; a shown interstitial is closed by the player).
 using System;
 using UnityEngine;
@@ -11,7 +11,6 @@ namespace GoogleMobileAds
 	/// </summary>
 	public abstract class AdClient
 	{
-		public string adUnitId;
 		public bool loaded;
 		public event EventHandler<EventArgs> AdLoaded, AdOpened, AdClosing, AdClosed, AdLeftApplication;
 		public event EventHandler<AdFailedToLoadEventArgs> AdFailedToLoad;
@@ -37,7 +36,7 @@ namespace GoogleMobileAds.Api
 	public class BannerView : AdClient
 	{
 		public bool shown;
-		public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) { this.adUnitId = adUnitId; }
+		public BannerView(string adUnitId, AdSize adSize, AdPosition adPosition) { }
 		public void Show() { shown = true; }
 		public void Hide() { shown = false; }
 	}
@@ -46,7 +45,7 @@ namespace GoogleMobileAds.Api
 	{
 		public int shownCount;
 		public bool destroyed;
-		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
+		public InterstitialAd(string adUnitId) { }
 		public bool IsLoaded() { return loaded; }
 		public void Show()
 		{

@@ -32,20 +32,19 @@ namespace NoahUnity
 
 		public static Noah Instance = new Noah();
 
-		public bool debugMode, connected, bannerShown, suspended, closed, offerShown;
-		public string consumerKey, secretKey, actionId, guid, offerId;
-		public BannerEffect bannerEffect;
+		public bool connected, bannerShown, suspended;
+		public string consumerKey, guid;
 		public Vector2 bannerPosition;
 
 		public static ResultState ConvertResultState(int result) { return (ResultState)result; }
 
 		static string Success() { return "{\"result\":\"" + (int)ResultState.Success + "\"}"; }
 
-		public void SetDebugMode(bool flag) { debugMode = flag; }
+		public void SetDebugMode(bool flag) { }
 		public void Connect(string consumerKey, string secretKey, string actionId)
 		{
-			this.consumerKey = consumerKey; this.secretKey = secretKey; this.actionId = actionId;
-			connected = true; closed = false;
+			this.consumerKey = consumerKey;
+			connected = true;
 			var h = Host.Find<NoahHandlerInterface>();
 			if (h != null) h.OnConnect(Success());
 		}
@@ -56,7 +55,7 @@ namespace NoahUnity
 			if (h != null) h.OnGUID(Success());
 		}
 		public Vector2 GetBannerSize(BannerSize size) { return new Vector2(size == BannerSize.SizeStandard ? 320 : Screen.width, 50); }
-		public void SetBannerEffect(BannerEffect effect) { bannerEffect = effect; }
+		public void SetBannerEffect(BannerEffect effect) { }
 		public void ShowBannerView(BannerSize size, float x, float y)
 		{
 			bannerShown = true;
@@ -67,8 +66,8 @@ namespace NoahUnity
 		public void CloseBanner() { bannerShown = false; }
 		public void Suspend() { suspended = true; }
 		public void Resume() { suspended = false; }
-		public void Close() { closed = true; connected = false; bannerShown = false; }
-		public void Offer(string id, Orientation orientation) { offerId = id; offerShown = true; }
+		public void Close() { connected = false; bannerShown = false; }
+		public void Offer(string id, Orientation orientation) { }
 		public bool GetOfferFlag() { return connected; }
 	}
 }
