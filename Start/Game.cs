@@ -10,6 +10,7 @@ public class Game
 {
 	public ServerManager server;
 	public GameObject splash, systems, contents, chara, floar, camera;
+	public GameObject[] obstacles;
 	public DialogManager dialog;
 	static int taps;
 
@@ -29,7 +30,7 @@ public class Game
 		Create("TapjoyLib").AddComponent<TapjoyLib>();
 		game.camera = Create("Main Camera");
 		game.camera.AddComponent<Camera>();
-		game.camera.AddComponent<CameraUtility>();
+		game.camera.AddComponent<CameraUtility>().followObj = new GameObject[0];
 		Create("AdMobIndicator");
 		Create("AMoAdIndicator");
 
@@ -57,7 +58,24 @@ public class Game
 		game.floar = Create("floar", game.contents);
 		game.floar.transform.position = new Vector3(1620, App.floarPosY - 50, 0);
 		game.floar.AddComponent<BoxCollider2D>().size = new Vector2(640, 100);
-		Create("GameMainScene", game.contents).AddComponent<GameMainScene>().chara = game.chara;
+		var scene = Create("GameMainScene", game.contents).AddComponent<GameMainScene>();
+		scene.chara = game.chara;
+		scene.obstacles = game.obstacles = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			// The gap, 300 high, is the ScoreGetLine; the obs above and below it reach past the view.
+			var pair = game.obstacles[i] = Create("Obstacle", game.contents);
+			foreach (var half in new[] { "TopObstacle", "BottomObstacle" })
+			{
+				var obs = Create("obs", Create(half, pair));
+				obs.transform.position = new Vector3(0, half == "TopObstacle" ? 550 : -550, 0);
+				obs.AddComponent<BoxCollider2D>().size = new Vector2(100, 800);
+			}
+			var line = Create("ScoreGetLine", pair).AddComponent<BoxCollider2D>();
+			line.isTrigger = true;
+			line.size = new Vector2(10, 300);
+			pair.transform.position = new Vector3(2040 + 320 * i, -2300, 0);
+		}
 
 		var popup = Create("SimplePopup_1");
 		var canvas = Create("Canvas", Create("AnimRoot", popup));
@@ -66,6 +84,7 @@ public class Game
 		Create("score_text", canvas).AddComponent<Text>();
 		Create("best_text", canvas).AddComponent<Text>();
 		Host.RegisterPrefab("Prefab/SimplePopup_1", popup);
+		Host.RegisterPrefab("Prefab/Indicator", Create("Indicator"));
 
 		var manager = Create("ServerManager", null, false);
 		game.server = manager.AddComponent<ServerManager>();

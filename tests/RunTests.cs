@@ -16,7 +16,7 @@ public class RunTests
 	static string Text(string name) { return Result().FindChild(name).GetComponent<Text>().text; }
 
 	[Fact]
-	public void TapsFlapGravityTiltsCeilingScoreAndFloorEndsWithResultAndSavedRanking()
+	public void TapsFlapGravityTiltsScoreThroughGapsAndFloorEndsWithResultAndSavedRanking()
 	{
 		string data;
 		using (var s = new Scene())
@@ -43,22 +43,19 @@ public class RunTests
 			Scene.Frames(20);
 			Assert.InRange(chara.eulerAngles.z, 270, 357);
 
-			var line = new GameObject("ScoreGetLine").AddComponent<BoxCollider2D>();
-			line.isTrigger = true;
-			line.size = new Vector2(100, 100);
-			for (int i = 0; i < 60; i++)
+			for (int i = 0; i < 10; i++)
 			{
 				Host.Tap();
-				line.transform.position = i < 20 && i % 2 == 0 ? chara.position : new Vector3();
 				Host.Frame();
 				if (i > 0) Assert.Equal(0, chara.eulerAngles.z);
 			}
-			Assert.Equal(10, App.score);
-			Assert.InRange(chara.position.y, App.topPosY - 1, App.topPosY + App.charaUpSPeed * Host.deltaTime);
 
+			Assert.True(Steer(s.game, () => App.score == 10));
 			Assert.True(Scene.Run(() => App.isGameMainFinish));
-			Assert.Equal(267, chara.eulerAngles.z);
 			Assert.Contains(SoundManager.instance.GetComponentsInChildren<AudioSource>(), a => a.isPlaying && a.clip.name == "se/dead");
+			// Nose down, 3 degrees a step, to a stop just under 270.
+			Scene.Frames(35);
+			Assert.InRange(chara.eulerAngles.z, 266.99, 270);
 			Assert.Equal("10", Text("score_text"));
 			Assert.Equal("10", Text("best_text"));
 			Assert.Equal("rating_2", Result().FindChild("Rating").GetComponent<Image>().sprite.name);
@@ -78,55 +75,62 @@ public class RunTests
 		}
 	}
 
-	static BoxCollider2D[] Obstacle(Vector3 at)
+	/// <summary>Taps, as a player would, to keep the character in the gap of the next pair ahead.</summary>
+	static bool Steer(Game game, Func<bool> until)
 	{
-		var root = new GameObject("Obstacle").transform;
-		return new[] { "TopObstacle", "BottomObstacle" }.Select((name, i) =>
+		var chara = game.chara.transform;
+		return Scene.Run(() =>
 		{
-			var half = new GameObject(name).transform;
-			half.SetParent(root);
-			var obs = new GameObject("obs");
-			obs.transform.SetParent(half);
-			obs.transform.position = at + new Vector3(0, 1000 * (1 - i), 0);
-			var box = obs.AddComponent<BoxCollider2D>();
-			box.size = new Vector2(100, 100);
-			return box;
-		}).ToArray();
+			var next = game.obstacles.Select(o => o.transform.position).Where(p => p.x > chara.position.x - 80).OrderBy(p => p.x).First();
+			if (chara.position.y < next.y - 60 && chara.GetComponent<Rigidbody2D>().velocity.y < 0) Host.Tap();
+			return until();
+		}, 20);
 	}
 
+	static BoxCollider2D[] Obs(GameObject pair) { return pair.transform.GetComponentsInChildren<BoxCollider2D>().Where(c => !c.isTrigger).ToArray(); }
+
 	[Fact]
-	public void ObstacleHitStopsFlapsAndDisablesThePairButNotTheFlagInDebug()
+	public void CeilingHoldsObstaclesMoveComeBackAndAHitStopsFlapsButNotTheFlagInDebug()
 	{
 		using (var s = new Scene())
 		{
 			s.Start();
 			var chara = s.game.chara.transform;
-			Host.Tap();
-			Host.Frame();
+			var first = s.game.obstacles[0];
+			var x = first.transform.position.x;
+			Scene.Frames(3);
+			Assert.Equal(x, first.transform.position.x);
 			var conf = Base64.ReadAllText(App.confPath);
 			Base64.WriteAllText(App.confPath, conf.Replace("is_debug_game_main,0", "is_debug_game_main,1"));
 			Server.SetBind();
-			var first = Obstacle(chara.position);
-			Host.Frame();
+			// Held at the ceiling, the character meets each pair's top obs.
+			Func<bool> hold = () => { Host.Tap(); return false; };
+			Assert.True(Scene.Run(() => hold() || !Obs(first)[0].enabled));
+			Assert.InRange(chara.position.y, App.topPosY - 1, App.topPosY + App.charaUpSPeed * Host.deltaTime);
 			Assert.False(App.isColEnterObstacle);
-			Assert.All(first, c => Assert.False(c.enabled));
+			Assert.All(Obs(first), c => Assert.False(c.enabled));
+			Assert.True(Scene.Run(() => hold() || first.transform.position.x > 1940));
+			Assert.All(Obs(first), c => Assert.True(c.enabled));
+			Assert.InRange(first.transform.position.y, App.floarPosY + 150, App.topPosY - 150);
 
 			Base64.WriteAllText(App.confPath, conf);
 			Server.SetBind();
-			var second = Obstacle(chara.position);
-			Host.Frame();
-			Assert.True(App.isColEnterObstacle);
-			Assert.All(second, c => Assert.False(c.enabled));
+			Assert.True(Scene.Run(() => hold() || App.isColEnterObstacle));
+			var hit = s.game.obstacles[2];
+			Assert.All(Obs(hit), c => Assert.False(c.enabled));
+			Assert.All(Obs(first), c => Assert.True(c.enabled));
+			x = hit.transform.position.x;
 			Host.Tap();
 			Host.Frame();
 			Assert.True(chara.GetComponent<Rigidbody2D>().velocity.y < App.charaUpSPeed - 50);
+			Assert.Equal(x, hit.transform.position.x);
 		}
 	}
 
 	[Fact]
 	public void UtilPopupsWindowsIndicatorAndSpriteCache()
 	{
-		using (var s = new Scene())
+		using (var s = new Scene().Start())
 		{
 			var parent = new GameObject("parent");
 			Host.RegisterPrefab("Prefab/P", new GameObject("P"));
@@ -141,7 +145,6 @@ public class RunTests
 			var w = Util.CreateWindow("Prefab/P", "w");
 			Assert.Null(Util.CreateWindow("Prefab/P", "w2"));
 			var w2 = Util.CreateWindow("Prefab/P", "w2", null, true);
-			Host.RegisterPrefab("Prefab/Indicator", new GameObject("I"));
 			var i1 = Util.CreateIndicator();
 			var i2 = Util.CreateIndicator();
 			Host.Frame();

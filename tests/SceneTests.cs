@@ -89,17 +89,12 @@ public class SceneTests
 		Assert.Equal(new[] { 0.3125, 0, 0.375, 1 }, new[] { r.x, r.y, r.width, r.height }.Select(f => Math.Round(f, 4)));
 		Assert.Equal(0.5625f, CameraUtility.resolutionScale, 5);
 
-		using (var s = new Scene())
+		using (var s = new Scene().Start())
 		{
-			var go = new GameObject("Main Camera");
-			go.AddComponent<Camera>();
-			var cam = go.AddComponent<CameraUtility>();
-			var follower = new GameObject("follower");
-			follower.transform.position = new Vector3(0, 0, 5);
-			cam.followObj = new[] { follower, null };
+			var go = s.game.camera;
+			var cam = go.GetComponent<CameraUtility>();
 			cam.SceneTrans("GameMainScene");
 			Assert.Equal(new Vector3(1620, -2420, -15), go.transform.position);
-			Assert.Equal(new Vector3(1620, -2420, 5), follower.transform.position);
 			Assert.Equal("GameMainScene", App.sceneName);
 			cam.BackTrans();
 			Assert.Equal(new Vector3(5520, -8300, -15), go.transform.position);

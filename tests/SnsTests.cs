@@ -68,6 +68,13 @@ public class SnsTests
 			Assert.Equal(chip + 5, User.chip);
 			Assert.Equal(chip + 5, s.server.chips[uid]);
 			Assert.Equal("5チップを獲得しました！", s.game.dialog.message.text);
+
+			// With no share count set for the review lead, closing the gain dialog leads nowhere.
+			Base64.WriteAllText(App.confPath, Base64.ReadAllText(App.confPath).Replace("review_or_mailto_share_cnt,3", "review_or_mailto_share_cnt,0"));
+			Server.SetBind();
+			s.game.dialog.OnClose();
+			Assert.Equal(1, PlayerPrefs.GetInt("shareCnt"));
+			Assert.False(s.game.dialog.dialog.activeSelf);
 		}
 	}
 }

@@ -5,15 +5,21 @@ using UnityEngine;
 using VelriNex;
 
 /// <summary>
-/// ゲームメイン. Loads the tables once, starts the run on the first tap, flaps on each tap and
-/// ends the run.
+/// ゲームメイン. Loads the tables once, starts the run on the first tap, flaps on each tap, moves
+/// the obstacles and ends the run.
 /// </summary>
 public class GameMainScene : MonoBehaviour
 {
 	public static GameMainScene instance;
 
 	public GameObject chara;
+	/// <summary>The obstacle pairs: TopObstacle/obs, BottomObstacle/obs and the ScoreGetLine in the gap.</summary>
+	public GameObject[] obstacles;
 	Rigidbody2D body;
+
+	// A pair that passes the view's left edge (x 1300, less its half width) moves on by the pairs'
+	// spacing times their number; its gap stays this far inside the ceiling and floor.
+	const float viewLeft = 1250, spacing = 320, gapMargin = 200;
 
 	void Awake()
 	{
@@ -47,13 +53,30 @@ public class GameMainScene : MonoBehaviour
 
 	void Update()
 	{
-		if (!Input.GetMouseButtonDown(0) || App.isGameMainFinish || App.isColEnterObstacle) return;
+		if (App.isGameMainFinish || App.isColEnterObstacle) return;
+		if (App.isGameMainStart) MoveObstacles();
+		if (!Input.GetMouseButtonDown(0)) return;
 		if (!App.isGameMainStart)
 		{
 			App.isGameMainStart = true;
 			body.simulated = true;
 		}
 		body.velocity = new Vector2(0, App.charaUpSPeed);
+	}
+
+	/// <summary>Moves the pairs left; one that has left the view comes back on the right.</summary>
+	void MoveObstacles()
+	{
+		foreach (GameObject pair in obstacles)
+		{
+			Vector3 pos = pair.transform.position - new Vector3(App.bgGameSpeed * Time.deltaTime, 0, 0);
+			if (pos.x < viewLeft)
+			{
+				pos = new Vector3(pos.x + spacing * obstacles.Length, UnityEngine.Random.Range(App.floarPosY + gapMargin, App.topPosY - gapMargin), pos.z);
+				foreach (BoxCollider2D box in pair.transform.GetComponentsInChildren<BoxCollider2D>()) box.enabled = true;
+			}
+			pair.transform.position = pos;
+		}
 	}
 
 	public void UpdateScore(int n)

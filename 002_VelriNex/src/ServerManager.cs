@@ -494,7 +494,7 @@ public class ServerManager : MonoBehaviour
                                 
                                 int lead_review_or_mail_share_cnt = 1;
                                 int.TryParse(VelriNex.Server.GetBind("review_or_mailto_share_cnt"), out lead_review_or_mail_share_cnt);
-                                if (shareCnt % lead_review_or_mail_share_cnt == 0 && lead_review_or_mail_share_cnt != 0)
+                                if (lead_review_or_mail_share_cnt != 0 && shareCnt % lead_review_or_mail_share_cnt == 0)
                                 {
                                     ServerManager.instance.LeadReviewOrMailto();
                                 }

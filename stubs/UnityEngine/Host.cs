@@ -79,7 +79,7 @@ namespace UnityEngine
 			foreach (var r in routines.ToList())
 			{
 				if (r.owner.destroyed) routines.Remove(r);
-				else if (r.frame < frame && Ready(r)) Step(r);
+				else if (routines.Contains(r) && r.frame < frame && Ready(r)) Step(r);
 			}
 			foreach (var i in invokes.Where(i => i.at <= time).ToList())
 			{
@@ -192,6 +192,8 @@ namespace UnityEngine
 			catch (Exception ex) { Debug.LogError(ex); }
 			r.handle.done = true;
 			routines.Remove(r);
+			// A routine waiting on this one resumes in the same frame.
+			foreach (var w in routines.Where(w => w.body.Current == r.handle && !w.owner.destroyed).ToList()) Step(w);
 		}
 	}
 }
