@@ -78,7 +78,9 @@ public class Game
 		}
 
 		var popup = Create("SimplePopup_1");
-		var canvas = Create("Canvas", Create("AnimRoot", popup));
+		var animRoot = Create("AnimRoot", popup);
+		animRoot.AddComponent<SpriteRenderer>();
+		var canvas = Create("Canvas", animRoot);
 		canvas.AddComponent<RectTransform>();
 		Create("Rating", canvas).AddComponent<Image>();
 		Create("score_text", canvas).AddComponent<Text>();

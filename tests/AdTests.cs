@@ -146,6 +146,11 @@ public class AdTests
 			Scene.Frames(15);
 			Assert.Equal(1, Time.timeScale);
 			Assert.Null(GameObject.Find("AdMobIndicator"));
+			// The time-out requested a new ad, so the next request shows one.
+			ad = AD_AdMob.interstitial;
+			AD_AdMob.ins.ShowInterstitial();
+			Scene.Frames(1);
+			Assert.Equal(1, ad.shownCount);
 		}
 	}
 
@@ -199,6 +204,16 @@ public class AdTests
 	[Fact]
 	public void NoahConnectsSetsGuidShowsBannerAndReconnectsOnResume()
 	{
+		// With the server down, Init never has the keys, and a resume does not connect without them.
+		using (var s = new Scene(false))
+		{
+			s.game = Game.Build();
+			Assert.True(Scene.Run(() => App.isInit));
+			Host.Pause(true);
+			Host.Pause(false);
+			Scene.Frames(1);
+			Assert.Null(Noah.Instance.consumerKey);
+		}
 		using (var s = new Scene().Start())
 		{
 			var noah = Noah.Instance;
@@ -214,6 +229,10 @@ public class AdTests
 			Assert.False(noah.suspended);
 			Assert.Equal(SystemInfo.deviceUniqueIdentifier, noah.guid);
 			Assert.True(AD_NoahManager.isConnected);
+			// A second copy, removed by Init, leaves the shared SDK connected.
+			var copy = new GameObject("copy").AddComponent<AD_NoahManager>();
+			Assert.True(Scene.Run(() => !copy));
+			Assert.True(noah.connected && !noah.suspended);
 		}
 	}
 
@@ -254,6 +273,10 @@ public class AdTests
 			Assert.False(banner.running);
 			load();
 			Assert.Equal(1, native.impressions);
+			// A second copy, removed in Awake, leaves the shared plug-in alone.
+			new GameObject("copy").AddComponent<AD_PrireLin>();
+			Scene.Frames(1);
+			Assert.True(DraraVoPlugin.inited);
 			Object.Destroy(p.gameObject);
 			Scene.Frames(1);
 			load();

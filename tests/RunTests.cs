@@ -45,10 +45,13 @@ public class RunTests
 
 			for (int i = 0; i < 10; i++)
 			{
+				float a = chara.eulerAngles.z;
 				Host.Tap();
 				Host.Frame();
-				if (i > 0) Assert.Equal(0, chara.eulerAngles.z);
+				// From the second flap on, the nose tilts up 4 degrees a step until it is level.
+				if (i == 1) Assert.Equal(a + 4, chara.eulerAngles.z, 3);
 			}
+			Assert.Equal(0, chara.eulerAngles.z);
 
 			Assert.True(Steer(s.game, () => App.score == 10));
 			Assert.True(Scene.Run(() => App.isGameMainFinish));
@@ -59,6 +62,7 @@ public class RunTests
 			Assert.Equal("10", Text("score_text"));
 			Assert.Equal("10", Text("best_text"));
 			Assert.Equal("rating_2", Result().FindChild("Rating").GetComponent<Image>().sprite.name);
+			Assert.Equal("rating_0", App.nowPopupObj.transform.FindChild("AnimRoot").GetComponent<SpriteRenderer>().sprite.name);
 			Assert.Equal(10, PlayerPrefs.GetInt("ranking0"));
 			data = s.data;
 		}

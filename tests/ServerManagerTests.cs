@@ -89,6 +89,33 @@ public class ServerManagerTests
 	}
 
 	[Fact]
+	public void FailedSyncsKeepTapPointsAndChipsAndRefuseTheSpend()
+	{
+		using (var s = new Scene())
+		{
+			s.server.chips[uid] = 10;
+			s.Start();
+			var m = s.game.server;
+			string upload = Server.AMS_LOCAL_TO_SERVER;
+			Server.AMS_LOCAL_TO_SERVER += ".missing";
+			App.stockTapPoints = 4;
+			Assert.False(Call(m.LocalToServer));
+			Server.AMS_LOCAL_TO_SERVER = upload;
+			Assert.True(Call(m.LocalToServer));
+			Assert.Equal(14, s.server.chips[uid]);
+			// A text answer leaves the chips as they were.
+			Server.AMS_SERVER_TO_LOCAL = Server.AMS_TIMEFORMAT;
+			Assert.True(Call(cb => m.SubChip(cb, 5)));
+			Assert.Equal(9, s.server.chips[uid]);
+			Assert.Equal(9, User.chip);
+			// With no network the spend is refused and the chips stay.
+			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + GameServer.Server.FreePort());
+			Assert.False(Call(cb => m.SubChip(cb, 5)));
+			Assert.Equal(9, User.chip);
+		}
+	}
+
+	[Fact]
 	public void ShareLimitAllowsThreePerPeriodThenShowsNextTime()
 	{
 		using (var s = new Scene().Start())

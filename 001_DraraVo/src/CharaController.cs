@@ -53,7 +53,7 @@ public class CharaController : MonoBehaviour {
 				if (transform.eulerAngles.z <= 360) {
 					if (transform.eulerAngles.z >= 267) {
 						transform.Rotate (new Vector3 (0, 0, 4));
-						if (transform.eulerAngles.z >= 0) {
+						if (transform.eulerAngles.z < 267) {
 							transform.eulerAngles = new Vector3(0,0,0);
 						}
 					}
@@ -88,7 +88,7 @@ public class CharaController : MonoBehaviour {
 			if (transform.eulerAngles.z <= 360) {
 				if (transform.eulerAngles.z >= 270) {
 					transform.Rotate (new Vector3 (0, 0, -3));
-					if (transform.eulerAngles.z <= -90) {
+					if (transform.eulerAngles.z < 270) {
 						transform.eulerAngles = new Vector3(0,0,-90);
 					}
 				}

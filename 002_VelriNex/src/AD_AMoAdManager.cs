@@ -63,7 +63,7 @@ public class AD_AMoAdManager : MonoBehaviour
 
 	public void HideWebViewBanner()
 	{
-		if(!isRegistBanner) return;
+		if(webview_banner == null) return;
 		webview_banner.SetVisibility(false);
 	}
 

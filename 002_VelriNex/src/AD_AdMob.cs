@@ -122,13 +122,13 @@ public class AD_AdMob : MonoBehaviour
 						// timeScale is 0 here; 3 lasts 100 frames.
 						timeoutTimer-=0.03f;
 						// On time-out or with no network the request is dropped and play resumes;
-						// the destroyed ad is not requested again here.
+						// the ad is replaced by a new request.
 						if(timeoutTimer <= 0 || Application.internetReachability == NetworkReachability.NotReachable){
 							admobIndicator.SetActive(false);
 							timeoutTimer = -1;
 							isInterstitialShow = false;
 							Time.timeScale = 1;
-							interstitial.Destroy();
+							RequestInterstitial();
 						}
 					}
 					// Play stays paused while the ad is shown; HandleAdClosed sets the time scale

@@ -229,7 +229,7 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 
 	/// <summary>
 	/// Unity runs this message as a coroutine. Resuming repeats the full Connect and SetGUID
-	/// sequence.
+	/// sequence, unless Init has not loaded the keys yet or a request is still waiting.
 	/// </summary>
 	public IEnumerator OnApplicationPause(bool flag)
 	{
@@ -240,15 +240,17 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 		else
 		{
 			Noah.Instance.Resume();
+			if (instance != this || isWait) yield break;
 			yield return StartCoroutine(NoahConnectRoutine());
 		}
 	}
 
 	/// <summary>
-	/// This also runs for a duplicate removed in Init, and Noah.Instance is shared.
+	/// Noah.Instance is shared, so a duplicate removed in Init leaves it alone.
 	/// </summary>
 	public void OnDestroy()
 	{
+		if (instance != this) return;
 		Noah.Instance.Suspend();
 		Noah.Instance.Close();
 	}

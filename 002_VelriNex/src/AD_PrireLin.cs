@@ -173,10 +173,12 @@ public class AD_PrireLin : MonoBehaviour {
 	
 	/// <summary>
 	/// Unhooks every handler before stopping the banner, destroying the native ad and the plugin,
-	/// so no callback reaches a destroyed object.
+	/// so no callback reaches a destroyed object. A duplicate removed in Awake leaves the shared
+	/// plugin alone.
 	/// </summary>
 	void OnDestroy()
 	{
+		if (instance != this) return;
 		//Banner
 		if(null != bannerAd)
 		{

@@ -239,7 +239,7 @@ public class SNSManager : MonoBehaviour
 			}
 
 			AndroidJavaObject chooser = intent.CallStatic<AndroidJavaObject>("createChooser", intent, string.Empty);
-			chooser.Call<AndroidJavaObject>("putExtra", "android.intent.extra.EXTRA_INITIAL_INTENTS", intent);
+			chooser.Call<AndroidJavaObject>("putExtra", "android.intent.extra.INITIAL_INTENTS", intent);
 
 			if (activity == null)
 			{

@@ -339,9 +339,11 @@ public class ServerManager : MonoBehaviour
         if (VelriNex.User.chip >= price)
         {
             VelriNex.User.chip -= price;
-            yield return StartCoroutine(LocalToServer());
+            bool isSync = false;
+            yield return StartCoroutine(LocalToServer((bool res) => { isSync = res; }));
+            if (!isSync) { VelriNex.User.chip += price; }
             yield return StartCoroutine(ServerToLocal(true));
-            callback(true);
+            callback(isSync);
         }
         else
         {
@@ -356,17 +358,19 @@ public class ServerManager : MonoBehaviour
     public IEnumerator LocalToServer(Action<bool> callback = null)
     {
         yield return StartCoroutine(GetNowTime((bool res) => { }));
-        if (this.time == string.Empty) { yield break; }
+        if (this.time == string.Empty) { if(callback != null) callback(false); yield break; }
 
         //同期ロック
         if (isLock == true)
         {
             Debug.Log("同期がロックされています.");
+            if(callback != null) callback(false);
             yield break;
         }
         isLock = true;
 
-        VelriNex.User.chip += VelriNex.App.stockTapPoints;
+        int tapPoints = VelriNex.App.stockTapPoints;
+        VelriNex.User.chip += tapPoints;
         Debug.Log("get tapjoy point :" + VelriNex.App.stockTapPoints);
         VelriNex.App.stockTapPoints = 0;
 
@@ -388,6 +392,8 @@ public class ServerManager : MonoBehaviour
             {
                 www.Dispose();
                 status = 0;
+                VelriNex.User.chip -= tapPoints;
+                VelriNex.App.stockTapPoints += tapPoints;
                 DialogManager.instance.SetLabel("YES", "NO", "CLOSE");
                 DialogManager.instance.ShowSubmitDialog(
                     VelriNex.App.Rep(VelriNex.App.GetLang("server_error_title", false), null),
@@ -460,7 +466,8 @@ public class ServerManager : MonoBehaviour
 
             Debug.Log("---before:" + oldchip);
 
-            int.TryParse(www.text, out VelriNex.User.chip);
+            int serverChip;
+            if (int.TryParse(www.text, out serverChip)) { VelriNex.User.chip = serverChip; }
             int newchip = VelriNex.User.chip;
 
             Debug.Log("---after:" + newchip);
@@ -514,7 +521,7 @@ public class ServerManager : MonoBehaviour
         {
             yield return www;
 
-            if (www.error != null) { yield break; }
+            if (www.error != null) { callback(false); yield break; }
 
             this.time = www.text;
 
@@ -579,6 +586,7 @@ public class ServerManager : MonoBehaviour
         if (now == 0 || old == 0)
         {
             Debug.Log("データの取得に失敗");
+            callback(false);
             yield break;
         }
 

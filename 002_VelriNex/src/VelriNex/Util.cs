@@ -124,6 +124,8 @@ namespace VelriNex
 			{
 				spr = Resources.Load<Sprite>(App.simplePopup[key][(int)PopupKey.Img]);
 			}
+			sp = animRoot.GetComponent<SpriteRenderer>();
+			sp.sprite = spr;
 
 			if (type == 1) {
 				canvas = animRoot.transform.FindDeep("Canvas").GetComponent<RectTransform>();
@@ -219,9 +221,9 @@ namespace VelriNex
 
             // LoadImage replaces the 16x16 size with the image's own. A missing file returns null
             // and leaves any cached entry as it was.
-            tex = new Texture2D(16, 16, TextureFormat.ATC_RGBA8, false);
             if (File.Exists(path))
             {
+                tex = new Texture2D(16, 16, TextureFormat.ATC_RGBA8, false);
 
                 tex.LoadImage(File.ReadAllBytes(path));
                 //AndroidでNGなのでTrilinearに変更
