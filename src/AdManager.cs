@@ -92,20 +92,20 @@ public class AdManager : MonoBehaviour
 
 	public void ShowInterstitial()
 	{
-		string _bannerRateAdMobKey = "inter_rate_" + language + "_admob";
-		string _bannerRateAMoAdKey = "inter_rate_" + language + "_amoad";
-		string _bannerRateAMoAdWebViewKey = "inter_rate_" + language + "_amoad_webview";
-		string _bannerRateChartBoostKey = "inter_rate_" + language + "_chartboost";
+		string _interRateAdMobKey = "inter_rate_" + language + "_admob";
+		string _interRateAMoAdKey = "inter_rate_" + language + "_amoad";
+		string _interRateAMoAdWebViewKey = "inter_rate_" + language + "_amoad_webview";
+		string _interRateChartBoostKey = "inter_rate_" + language + "_chartboost";
 
 		float _rateAdMob = 0;
 		float _rateAMoAd = 0;
 		float _rateAMoAdWebView = 0;
 		float _rateChartBoost = 0;
 
-		float.TryParse(Server.GetBind(_bannerRateAdMobKey), out _rateAdMob);
-		float.TryParse(Server.GetBind(_bannerRateAMoAdKey), out _rateAMoAd);
-		float.TryParse(Server.GetBind(_bannerRateAMoAdWebViewKey), out _rateAMoAdWebView);
-		float.TryParse(Server.GetBind(_bannerRateChartBoostKey), out _rateChartBoost);
+		float.TryParse(Server.GetBind(_interRateAdMobKey), out _rateAdMob);
+		float.TryParse(Server.GetBind(_interRateAMoAdKey), out _rateAMoAd);
+		float.TryParse(Server.GetBind(_interRateAMoAdWebViewKey), out _rateAMoAdWebView);
+		float.TryParse(Server.GetBind(_interRateChartBoostKey), out _rateChartBoost);
 
 		// Uses the same bucket scheme as ShowBanner, without Noah. The ChartBoost branch only
 		// logs.

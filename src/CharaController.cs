@@ -135,8 +135,8 @@ public class CharaController : MonoBehaviour {
 
 			// The hit collider's grandparent holds the top and bottom pair, so turning off both
 			// colliders stops that obstacle from hitting again.
-			Transform topObstacle = col.transform.parent.parent;
-			foreach (Transform child in topObstacle) {
+			Transform obstaclePair = col.transform.parent.parent;
+			foreach (Transform child in obstaclePair) {
 				if (child.gameObject.name == "TopObstacle") {
 					child.FindChild ("obs").GetComponent<BoxCollider2D> ().enabled = false;
 				} else if (child.gameObject.name == "BottomObstacle") {
