@@ -9,7 +9,7 @@ using UnityEngine;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 9 to 14: ad rotation, AdMob, AMoAd, Noah, PrireLin/DraraVo and CA Reward.</summary>
+/// <summary>Ad rotation, AdMob, AMoAd, Noah, PrireLin/DraraVo and CA Reward.</summary>
 public class AdTests
 {
 	const string AMoAdBanner = "amoad-banner-sid", AMoAdInter = "amoad-interstitial-sid";

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 16 and 21: the run (flap, gravity, tilt, ceiling, score, floor, obstacles) and Util's popups and sprites.</summary>
+/// <summary>The run (flap, gravity, tilt, ceiling, score, floor, obstacles) and Util's popups and sprites.</summary>
 public class RunTests
 {
 	static readonly string png = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "Image", "rating_0.png");

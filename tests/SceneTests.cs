@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 17, 18, 19, 20 and 24: share thumbnail, sound, camera, touch tracking and FindDeep.</summary>
+/// <summary>Share thumbnail, sound, camera, touch tracking and FindDeep.</summary>
 public class SceneTests
 {
 	static SpriteRenderer Thumb()

@@ -8,7 +8,7 @@ using UnityEngine;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 3 to 7: ServerManager's downloads, chips, share and start-up limits, review or mail.</summary>
+/// <summary>ServerManager's downloads, chips, share and start-up limits, review or mail.</summary>
 public class ServerManagerTests
 {
 	static string uid { get { return SystemInfo.deviceUniqueIdentifier; } }

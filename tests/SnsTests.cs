@@ -3,7 +3,7 @@ using UnityEngine;
 using VelriNex;
 using Xunit;
 
-/// <summary>Job 8: SNS intents and LINE URLs, and the share reward with App.isPostBoost.</summary>
+/// <summary>SNS intents and LINE URLs, and the share reward with App.isPostBoost.</summary>
 public class SnsTests
 {
 	static AndroidJavaObject Sent(int i)

@@ -3,7 +3,7 @@ using UnityEngine;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 1, 2 and 15: start-up with and without the server, and the splash.</summary>
+/// <summary>Start-up with and without the server, and the splash.</summary>
 public class StartUpTests
 {
 	[Fact]

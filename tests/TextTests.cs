@@ -4,7 +4,7 @@ using System.Reflection;
 using VelriNex;
 using Xunit;
 
-/// <summary>Jobs 22 and 23: App.Rep tokens, the language and bind tables, and Calc's formulas.</summary>
+/// <summary>App.Rep tokens, the language and bind tables, and Calc's formulas.</summary>
 public class TextTests
 {
 	[Fact]
