@@ -18,7 +18,7 @@ public class AD_CARewardMedia : SMonoBehaviour<AD_CARewardMedia>
 		CARWall.setLoadingMsg("Now Loading...");				//ページ読込み時に採用する言葉の登録
 		// The path reuses the careward_mediaid binding passed to setMediaId, keeping both values
 		// in step.
-		CARWall.setUrl(""+"http://car.mobadme.jp/spg/spnew/YOUR_MEDIA_OWNER_ID/"+VelriNex.Server.GetBind("careward_mediaid")+"/index.php");			//表示URL非常に大切
+		CARWall.setUrl("http://car.mobadme.jp/spg/spnew/YOUR_MEDIA_OWNER_ID/"+VelriNex.Server.GetBind("careward_mediaid")+"/index.php");			//表示URL非常に大切
 		CARWall.setFromId("FROMID");								//FROMID
 		// Every setter above must run before this call.
 		CARWall.execute("", 0);			//実行文

@@ -94,9 +94,9 @@ public class AD_NoahManager : MonoBehaviour, NoahHandlerInterface
 		consumer_key = Server.GetBind("noah_appkey");
 		secret_key = Server.GetBind("noah_seckey");
 		action_id = Server.GetBind("noah_offerkey");
-		noahDebug = Server.GetBind("is_noah_debug") == "1" ? true : false;
-		isBannerTop = Server.GetBind("is_noah_banner_top") == "1" ? true : false;
-		isBannerTopToDown = Server.GetBind("is_noah_banner_top_to_down") == "1" ? true : false;
+		noahDebug = Server.GetBind("is_noah_debug") == "1";
+		isBannerTop = Server.GetBind("is_noah_banner_top") == "1";
+		isBannerTopToDown = Server.GetBind("is_noah_banner_top_to_down") == "1";
 
 		// On a missing or non-numeric value, noah_banner_adjust becomes 0.
 		int.TryParse(Server.GetBind("noah_banner_adjust"), out noah_banner_adjust);

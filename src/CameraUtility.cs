@@ -65,7 +65,7 @@ public class CameraUtility : MonoBehaviour {
 	Rect calc_aspect(float width, float height, out float res_scale)
 	{
 		float aspect = CameraUtility.gameScreenWidth / CameraUtility.gameScreenHeight; // 仮想画面のアス比
-		float window_aspect = (float)Screen.width / (float)Screen.height; // 現在の画面のアス比
+		float window_aspect = (float)Screen.width / Screen.height; // 現在の画面のアス比
 
 		float scale_height = window_aspect / aspect;
 		Rect view_rect = new Rect(0f, 0f, 1f, 1f); // 位置と大きさ

@@ -74,7 +74,7 @@ public class CharaController : MonoBehaviour {
 					}
 				}
 
-				if (transform.eulerAngles.z <= (3)) {
+				if (transform.eulerAngles.z <= 3) {
 					if (transform.eulerAngles.z >= -90) {
 						transform.Rotate (new Vector3 (0, 0, -3));
 					}
@@ -94,7 +94,7 @@ public class CharaController : MonoBehaviour {
 				}
 			}
 
-			if (transform.eulerAngles.z <= (3)) {
+			if (transform.eulerAngles.z <= 3) {
 				if (transform.eulerAngles.z >= -90) {
 					transform.Rotate (new Vector3 (0, 0, -3));
 					if (transform.eulerAngles.z <= -90) {

@@ -253,8 +253,8 @@ public class ServerManager : MonoBehaviour
 
         if (type == "zip" && split > 0)
         {
-            url = string.Format(url + "_{0}.downloadfile", string.Empty + split);
-            name = string.Format(name + "_{0}.downloadfile", string.Empty + split);
+            url = string.Format(url + "_{0}.downloadfile", split);
+            name = string.Format(name + "_{0}.downloadfile", split);
 
             if (System.IO.File.Exists(Application.persistentDataPath + "/" + "zip/" + name))
             {
@@ -287,19 +287,14 @@ public class ServerManager : MonoBehaviour
     // 256-bit encryption.
     public static string EncryptRJ256(string prm_key, string prm_iv, string prm_text_to_encrypt)
     {
-        var sToEncrypt = prm_text_to_encrypt;
-
         RijndaelManaged rj = new RijndaelManaged();
         rj.Padding = System.Security.Cryptography.PaddingMode.Zeros;
         rj.Mode = System.Security.Cryptography.CipherMode.CBC;
         rj.KeySize = 256;
         rj.BlockSize = 256;
 
-        var key = new byte[0];
-        var IV = new byte[0];
-
-        key = System.Text.Encoding.UTF8.GetBytes(prm_key);
-        IV = System.Text.Encoding.UTF8.GetBytes(prm_iv);
+        var key = System.Text.Encoding.UTF8.GetBytes(prm_key);
+        var IV = System.Text.Encoding.UTF8.GetBytes(prm_iv);
 
         System.Security.Cryptography.ICryptoTransform cpt = rj.CreateEncryptor(key, IV);
 
@@ -309,20 +304,17 @@ public class ServerManager : MonoBehaviour
             cpt,
             System.Security.Cryptography.CryptoStreamMode.Write);
 
-        var toEncrypt = new byte[0];
-        toEncrypt = System.Text.Encoding.UTF8.GetBytes(sToEncrypt);
+        var toEncrypt = System.Text.Encoding.UTF8.GetBytes(prm_text_to_encrypt);
         csEncrypt.Write(toEncrypt, 0/*index*/, toEncrypt.Length);
         csEncrypt.FlushFinalBlock();
 
         var encrypted = msEncrypt.ToArray();
-        var result = encrypted.ToArray();
 
         //暗号化を行うと、暗号化したバイト配列に、%や+。?などの
         //URLで使用出来ない文字が含まれる場合がある為、
         //URLで安全に使用出来るBase64でエンコードしました。
-        var result2 = Convert.ToBase64String(result);
         //`Base64`はC#の標準ライブラリで用意されている
-        return result2;
+        return Convert.ToBase64String(encrypted);
     }
 
     static System.DateTime UNIX_EPOCH = new System.DateTime(1970, 1, 1, 9, 0, 0, DateTimeKind.Utc);
@@ -405,7 +397,7 @@ public class ServerManager : MonoBehaviour
                 yield break;
             }
 
-            Debug.Log(string.Empty + www.text);
+            Debug.Log(www.text);
         }
 
         isLock = false;
@@ -590,7 +582,7 @@ public class ServerManager : MonoBehaviour
             yield break;
         }
 
-        Debug.Log("a:" + now + "/" + "b:" + old + string.Empty);
+        Debug.Log("a:" + now + "/" + "b:" + old);
 
         if (now >= old)
         {

@@ -33,7 +33,7 @@ public class SharePopupThum : MonoBehaviour
         // forever.
         while (sr.sprite == null)
         {
-            sr.sprite = VelriNex.Util.GetSprite($"Img/src.png",VelriNex.Util.center, true);
+            sr.sprite = VelriNex.Util.GetSprite("Img/src.png",VelriNex.Util.center, true);
             yield return new WaitForSeconds(0.1f);
         }
     }

@@ -40,6 +40,6 @@ public class TitleScreen : MonoBehaviour
         }
         // Alpha is 1 - timer/3, and the object is destroyed after 2 seconds, so at about 0.33
         // alpha it vanishes abruptly.
-        sr.color = new Color(1, 1, 1, (a - (timer/3)) /1);
+        sr.color = new Color(1, 1, 1, a - timer / 3);
     }
 }

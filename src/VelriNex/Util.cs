@@ -109,8 +109,6 @@ namespace VelriNex
 
 			Transform animRoot = null;
 			RectTransform canvas = null;
-			UnityEngine.UI.Image bg = null;
-			UnityEngine.UI.Text message = null;
 			SpriteRenderer sp = null;
 			UnityEngine.UI.Text text_sc = null;
 			UnityEngine.UI.Text text_best = null;
