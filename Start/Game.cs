@@ -57,7 +57,7 @@ public class Game
 		game.chara.AddComponent<CharaController>();
 		game.floar = Create("floar", game.contents);
 		game.floar.transform.position = new Vector3(1620, App.floarPosY - 50, 0);
-		game.floar.AddComponent<BoxCollider2D>().size = new Vector2(640, 100);
+		game.floar.AddComponent<BoxCollider2D>().size = new Vector2(CameraUtility.gameScreenWidth, 100);
 		var scene = Create("GameMainScene", game.contents).AddComponent<GameMainScene>();
 		scene.chara = game.chara;
 		scene.obstacles = game.obstacles = new GameObject[3];
